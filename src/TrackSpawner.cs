@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class TrackSpawner : MonoBehaviour
+{
+	// Use this for initialization
+	void Start ()
+	{
+
+	}
+	void OnTriggerEnter (Collider Trigger)
+	{
+
+		string Temp = Trigger.name;
+		// Only the object named CarTrigger reacts, and every hit is matched by the exact object
+		// name.
+		if (gameObject.name == "CarTrigger") {
+			if (Temp == "MapSpawnTrigger") {
+				MainGameManager.Instance.SpawnTrackModule ();
+			}
+			if (Temp == "Coin") {
+				MainGameManager.Instance.OnCoinRecieved ();
+				Trigger.SendMessage ("HideCoin");
+			} else if (Temp == "VehicleColliderFront") {
+				// A front hit only stops the vehicle. A hit on the body also reports a rear
+				// collision to the game manager.
+				Trigger.transform.parent.GetComponent<VehicleManager> ().StopRoadVehicle ();
+			} else if (Temp == "VehicleBodyCollider") {
+				Trigger.transform.parent.gameObject.SendMessage ("StopRoadVehicle2");
+				MainGameManager.Instance.OnCollideWithVehicleBack (); 
+			} else if (Temp == "GreenLight") {
+				Destroy (Trigger.gameObject, 2f);
+				MainGameManager.Instance.OnTrophyCollected ();
+			}
+		}
+	}
+}
