@@ -181,12 +181,12 @@ public class MainGameManager : MonoBehaviour {
         } else {
             PlayerController.Instance.CarVelocity = MininumSpeed;
         }
+        OldSpeed = 0;
         IsGameOver = false;
         PlayerController.Instance.CanMoveCar = true; 
 
-        // IsStarted is set only when the countdown is in use. Without the countdown, a pause and
-        // resume arms a second green light, score loop and spawn loop on top of the ones already
-        // running.
+        // IsStarted is set once the loops are armed, so a pause and resume does not arm a second
+        // green light, score loop and spawn loop on top of the ones already running.
         if(!IsStarted) {
             int greenLightTime = Random.Range(30,40);
             Invoke("SpawnGreenLight", greenLightTime);
@@ -197,10 +197,7 @@ public class MainGameManager : MonoBehaviour {
             Invoke("UpdateScore",(VehicleSpawnDelay / 5));
             Invoke("SpawnRoadVehicles",5f);
 
-            if (DoShowTimer)
-            {
-                IsStarted = true;
-            }
+            IsStarted = true;
         }
     }
 
@@ -380,7 +377,7 @@ public class MainGameManager : MonoBehaviour {
     void RevivePlayer(){
         SoundManager.Instance.PlayTapSound();
         if(CarColors.Instance){
-            PlayerController.Instance.PlayerCarsMaterials[CarColors.Instance.SelectedCar].color = CarColors.Instance.CarColorsArray[CarColors.Instance.SelectedCar];
+            PlayerController.Instance.PlayerCarsMaterials[CarColors.Instance.SelectedCar].color = CarColors.Instance.CarColorsArray[CarColors.Instance.SelectedCarColor];
         }
         // Unlike the line above, this has no null check on CarColors.Instance.
         PlayerController.Instance.PlayerCars[CarColors.Instance.SelectedCar].SetActive(true);

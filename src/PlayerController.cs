@@ -193,6 +193,7 @@ public class PlayerController : MonoBehaviour
 
 	void PlayMetalSound ()
 	{
+		RoadSideAudioSource.Play ();
 	}
 
 	/// <summary>
