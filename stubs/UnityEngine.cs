@@ -70,7 +70,7 @@ namespace UnityEngine
 				}
 			Triggers ();
 			foreach (var b in Live ())
-				if (b.started && b.enabled && b.gameObject.activeInHierarchy && !b.destroyed)
+				if (b.started && b.enabled && b.gameObject.activeInHierarchy)
 					Call (b, "Update");
 			foreach (var call in invokes.Where (c => c.due <= now + 1e-6).OrderBy (c => c.order).ToList ()) {
 				invokes.Remove (call);
