@@ -545,12 +545,12 @@ public class MainGameManager : MonoBehaviour {
         GameOverAnimator.SetBool("MenuOut", false);
     }
     /// <summary>
-    /// Backgrounding the app pauses the game, but only when no pause, countdown or game-over screen
-    /// is already showing.
+    /// Backgrounding the app pauses the game, but only before a crash and when no pause, countdown
+    /// or game-over screen is already showing.
     /// </summary>
     void OnApplicationPause(bool pauseStatus)
     {
-        if (!PauseScreen.activeSelf && !CounterScreen.activeSelf && !GameOverScreen.activeSelf && pauseStatus)
+        if (!IsGameOver && !PauseScreen.activeSelf && !CounterScreen.activeSelf && !GameOverScreen.activeSelf && pauseStatus)
         {
             OnClickPauseButton();
         }
@@ -558,11 +558,12 @@ public class MainGameManager : MonoBehaviour {
 
     /// <summary>
     /// Back button: during play it pauses, on the pause screen it resumes, and on game over it goes
-    /// to car selection. During the countdown it does nothing.
+    /// to car selection. During the countdown, and from a crash until game over shows, it does
+    /// nothing.
     /// </summary>
     public void OnClickBackButton()
     {
-        if (!PauseScreen.activeSelf && !CounterScreen.activeSelf && !GameOverScreen.activeSelf)
+        if (!IsGameOver && !PauseScreen.activeSelf && !CounterScreen.activeSelf && !GameOverScreen.activeSelf)
         {
             OnClickPauseButton();
         }

@@ -176,7 +176,8 @@ public class DriveTests : Play
 		CrashIntoTheNextVehicle ();
 		Assert.Equal (0, Car.CarVelocity);
 		Assert.True (GameObject.Find ("ExplosionParticle(Clone)"));
-		Assert.DoesNotContain ("GameOverScreen", Do ("wait 2.45", "show"));
+		Assert.DoesNotContain ("PauseScreen", Do ("back", "background", "show"));
+		Assert.DoesNotContain ("GameOverScreen", Do ("wait 2.43", "show"));
 		var over = Do ("wait 0.1", "show");
 		Assert.Contains ("shown at BOTTOM_CENTER", over);
 		Assert.Contains ("TotalScoreText: " + Game.Score, over);
