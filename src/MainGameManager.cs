@@ -351,8 +351,8 @@ public class MainGameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Reviving clears the spawned vehicles but keeps coin sets. IsStarted is reset so the loops
-    /// start again after the countdown, since the crash stopped them through IsGameOver.
+    /// Reviving clears the spawned vehicles but keeps coin sets. The loops' pending calls are
+    /// cancelled and IsStarted is reset, so they start afresh after the countdown.
     /// </summary>
     public void ResumeDriveSession()
     {
@@ -363,6 +363,7 @@ public class MainGameManager : MonoBehaviour {
         PlayerPrefs.Save();
 
         PlayOutAnimation();
+        CancelInvoke();
         IsStarted = false;
         //clear scene
         foreach(Transform child in SpawnedParent.transform){

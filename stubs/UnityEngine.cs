@@ -122,6 +122,8 @@ namespace UnityEngine
 
 		internal static void Invoke (MonoBehaviour target, string method, float seconds) => invokes.Add ((target, method, now + seconds, order++));
 
+		internal static void CancelInvoke (MonoBehaviour target) => invokes.RemoveAll (i => i.target == target);
+
 		internal static void LoadLater (object scene) => pendingScene = scene;
 
 		internal static void Destroy (Object obj, float seconds) => destroys.Add (((GameObject)obj, now + seconds));
@@ -275,6 +277,9 @@ namespace UnityEngine
 
 		/// <summary>Calls the method after that many seconds of scaled game time.</summary>
 		public void Invoke (string methodName, float time) => Engine.Invoke (this, methodName, time);
+
+		/// <summary>Drops every pending Invoke of this behaviour.</summary>
+		public void CancelInvoke () => Engine.CancelInvoke (this);
 
 		public static void print (object message) => Debug.Log (message);
 	}

@@ -218,6 +218,22 @@ public class DriveTests : Play
 	}
 
 	[Fact]
+	public void AQuickReviveAfterASlowCrashStartsTheTrafficAfresh ()
+	{
+		// At 15 km/h a round of traffic comes every 13 s; the one at 31 s opens with an oncoming truck.
+		File.WriteAllText (Prefs, "COIN_KEY=500");
+		Do (Menu, ToCarSelection, "tap CarSelectionManager.LoadTwoWay", "wait 0.2", "wait 30.8");
+		WaitUntil (() => Spawned ().Any (v => v.transform.position.x < 0 && v.LifeTime < 1), 1, 0.017f);
+		SteerTo (Spawned ().First (v => v.LifeTime < 1).transform.position.x);
+		WaitUntil (() => Game.IsGameOver, 6, 0.017f);
+		Do ("wait 2.6", "tap MainGameManager.ResumeDriveSession");
+		WaitUntil (() => !Game.IsGameOver, 6, 0.017f);
+		var kept = Game.SpawnedParent.transform.Cast<Transform> ().ToList ();
+		Do ("wait 4.9");
+		Assert.All (Game.SpawnedParent.transform.Cast<Transform> (), t => Assert.Contains (t, kept));
+	}
+
+	[Fact]
 	public void AVehicleThatRunsIntoTheCarFromBehindOnlyStopsAndGoes ()
 	{
 		Do (Menu, ToCarSelection, ToOneWay, "wait 3", Accelerate);
