@@ -379,9 +379,8 @@ public class MainGameManager : MonoBehaviour {
         SoundManager.Instance.PlayTapSound();
         if(CarColors.Instance){
             PlayerController.Instance.PlayerCarsMaterials[CarColors.Instance.SelectedCar].color = CarColors.Instance.CarColorsArray[CarColors.Instance.SelectedCarColor];
+            PlayerController.Instance.PlayerCars[CarColors.Instance.SelectedCar].SetActive(true);
         }
-        // Unlike the line above, this has no null check on CarColors.Instance.
-        PlayerController.Instance.PlayerCars[CarColors.Instance.SelectedCar].SetActive(true);
         GameEndScreen.SetActive(false);
         ShowCounterScreen();
     }
