@@ -222,9 +222,10 @@ public class DriveTests : Play
 	{
 		// At 15 km/h a round of traffic comes every 13 s; the one at 31 s opens with an oncoming truck.
 		File.WriteAllText (Prefs, "COIN_KEY=500");
-		Do (Menu, ToCarSelection, "tap CarSelectionManager.LoadTwoWay", "wait 0.2", "wait 30.8");
-		WaitUntil (() => Spawned ().Any (v => v.transform.position.x < 0 && v.LifeTime < 1), 1, 0.017f);
-		SteerTo (Spawned ().First (v => v.LifeTime < 1).transform.position.x);
+		Do (Menu, ToCarSelection, "tap CarSelectionManager.LoadTwoWay", "wait 31");
+		System.Func<VehicleManager, bool> oncoming = v => v.transform.position.x < 0 && v.LifeTime < 1;
+		WaitUntil (() => Spawned ().Any (oncoming), 1, 0.017f);
+		SteerTo (Spawned ().First (oncoming).transform.position.x);
 		WaitUntil (() => Game.IsGameOver, 6, 0.017f);
 		Do ("wait 2.6", "tap MainGameManager.ResumeDriveSession");
 		WaitUntil (() => !Game.IsGameOver, 6, 0.017f);
