@@ -318,7 +318,7 @@ public class MainGameManager : MonoBehaviour {
         PlayerController.Instance.CarDriveAudioSource.enabled = false;
         PlayerController.Instance.CarCrashedAudioSource.enabled = true;
 
-        GameObject explosionObject = Instantiate(ExplosionParticle) as GameObject;
+        GameObject explosionObject = Instantiate(ExplosionParticle);
         explosionObject.transform.localPosition = PlayerController.Instance.CarParent.transform.position;
         explosionObject.SetActive(true);
 
@@ -594,7 +594,7 @@ public class MainGameManager : MonoBehaviour {
 
     public void OnTrophyCollected(){
         PlayerController.Instance.FireworkAudioSource.Play();
-        GameObject Obj = Instantiate(FireworksParticle) as GameObject;
+        GameObject Obj = Instantiate(FireworksParticle);
         Obj.transform.parent = PlayerObject.transform;
             Vector3 fwPosition = Vector3.zero;
             fwPosition.z = 10f;
@@ -605,7 +605,7 @@ public class MainGameManager : MonoBehaviour {
         Invoke("SpawnGreenLight",30f);
 
 
-        GameObject Obj1 = Instantiate(FlowerParticle) as GameObject;
+        GameObject Obj1 = Instantiate(FlowerParticle);
         Obj1.transform.parent = FlowerParticlePosition.transform;
         Vector3 localPos = Vector3.zero;
         Obj1.transform.localPosition = localPos;

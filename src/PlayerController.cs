@@ -99,7 +99,7 @@ public class PlayerController : MonoBehaviour
 		if (!CanMoveCar || MainGameManager.Instance.IsGameOver) {
 			return;
 		}
-		transform.Translate (Vector3.forward * Time.deltaTime * (float)CarVelocity);
+		transform.Translate (Vector3.forward * Time.deltaTime * CarVelocity);
 
 		// Distance is the local z shifted by 500 and cut to an int. For example, z = -380.6 gives
 		// 119.

@@ -103,18 +103,18 @@ public class VehicleManager : MonoBehaviour
 	{
 		MovementSpeed = 0;
 		if(SharedData.GAME_MODE=="OneWay"){
-			GameObject Particle=Instantiate(MainGameManager.Instance.ExplosionParticle) as GameObject;
+			GameObject Particle=Instantiate(MainGameManager.Instance.ExplosionParticle);
 			Particle.transform.localPosition=BackParticle.transform.position;
 			Particle.SetActive(true);
 		}else{
 			// In TwoWay, the explosion is at the front when the player is left of centre, and at
 			// the back otherwise.
 			if(PlayerController.Instance.PositionClamp.x<0){
-				GameObject Particle=Instantiate(MainGameManager.Instance.ExplosionParticle) as GameObject;
+				GameObject Particle=Instantiate(MainGameManager.Instance.ExplosionParticle);
 				Particle.transform.localPosition=FrontParticle.transform.position;
 				Particle.SetActive(true);
 			}else{
-				GameObject Particle=Instantiate(MainGameManager.Instance.ExplosionParticle) as GameObject;
+				GameObject Particle=Instantiate(MainGameManager.Instance.ExplosionParticle);
 				Particle.transform.localPosition=BackParticle.transform.position;
 				Particle.SetActive(true);
 			}
