@@ -607,8 +607,7 @@ public class MainGameManager : MonoBehaviour {
 
         GameObject Obj1 = Instantiate(FlowerParticle);
         Obj1.transform.parent = FlowerParticlePosition.transform;
-        Vector3 localPos = Vector3.zero;
-        Obj1.transform.localPosition = localPos;
+        Obj1.transform.localPosition = Vector3.zero;
         Obj1.SetActive(true);
         Destroy(Obj1,3f);
     }

@@ -17,9 +17,8 @@ public float LifeDifference;
 	/// </summary>
 	void OnTriggerEnter(Collider other){
     if(other.name==gameObject.name){
-        float LifeTime=0;
-      LifeTime=  other.transform.parent.GetComponent<VehicleManager>().LifeTime;
-      LifeDifference= VehicleManagerInstance.LifeTime-LifeTime;
+        float OtherLifeTime= other.transform.parent.GetComponent<VehicleManager>().LifeTime;
+      LifeDifference= VehicleManagerInstance.LifeTime-OtherLifeTime;
 
         if(LifeDifference>0){
            VehicleManagerInstance.MovementSpeed=other.transform.parent.GetComponent<VehicleManager>().MovementSpeed-2;

@@ -103,8 +103,7 @@ public class PlayerController : MonoBehaviour
 
 		// Distance is the local z shifted by 500 and cut to an int. For example, z = -380.6 gives
 		// 119.
-		float Temp = transform.localPosition.z + 500;
-		Distance = (int)Temp;
+		Distance = (int)(transform.localPosition.z + 500);
 
 		// Drift Code
 		CarVelocityForDrift = CarVelocity;
