@@ -14,8 +14,8 @@ public class MainMenuManager : MonoBehaviour {
 	private string BothLinkTest= "http://links.example/car-racing-3d";
 
 	void Start () {
-		// A timeout of -1 keeps the screen from dimming or sleeping while the menu is open.
-		Screen.sleepTimeout=-1;
+		// Keeps the screen from dimming or sleeping while the menu is open.
+		Screen.sleepTimeout=SleepTimeout.NeverSleep;
 
 		if(PhotonAdManager.Instance){
 			// The banner is only moved and shown again when it is not already at the top.
