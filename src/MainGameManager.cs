@@ -418,8 +418,8 @@ public class MainGameManager : MonoBehaviour {
         // while the 2 s and 5 s invokes may still be pending.
         if (PlayerController.Instance.CarVelocity >= MininumSpeed) {
             int randomIndex = Random.Range(0, Vehicles.Length);
-            GameObject instantiateBlock = Instantiate(Vehicles[randomIndex]);
-            instantiateBlock.SetActive(true);
+            GameObject vehicleObject = Instantiate(Vehicles[randomIndex]);
+            vehicleObject.SetActive(true);
         }
     }
 
@@ -583,33 +583,33 @@ public class MainGameManager : MonoBehaviour {
     /// </summary>
     public void SpawnGreenLight()
     {
-        GameObject instantiateBlock = Instantiate(GreenLight);
-        instantiateBlock.name = "GreenLight";
+        GameObject greenLightObject = Instantiate(GreenLight);
+        greenLightObject.name = "GreenLight";
         Vector3 localPos = PlayerObject.transform.localPosition;
         localPos.y = 0.42f;
         localPos.z += 100f;
-        instantiateBlock.transform.localPosition = localPos;
-        instantiateBlock.SetActive(true);
+        greenLightObject.transform.localPosition = localPos;
+        greenLightObject.SetActive(true);
     }
 
     public void OnTrophyCollected(){
         PlayerController.Instance.FireworkAudioSource.Play();
-        GameObject Obj = Instantiate(FireworksParticle);
-        Obj.transform.parent = PlayerObject.transform;
+        GameObject fireworksObject = Instantiate(FireworksParticle);
+        fireworksObject.transform.parent = PlayerObject.transform;
             Vector3 fwPosition = Vector3.zero;
             fwPosition.z = 10f;
-        Obj.transform.localPosition = fwPosition;
-        Obj.SetActive(true);
+        fireworksObject.transform.localPosition = fwPosition;
+        fireworksObject.SetActive(true);
 
         UpdateTrophyCounter();
         Invoke("SpawnGreenLight",30f);
 
 
-        GameObject Obj1 = Instantiate(FlowerParticle);
-        Obj1.transform.parent = FlowerParticlePosition.transform;
-        Obj1.transform.localPosition = Vector3.zero;
-        Obj1.SetActive(true);
-        Destroy(Obj1,3f);
+        GameObject flowerObject = Instantiate(FlowerParticle);
+        flowerObject.transform.parent = FlowerParticlePosition.transform;
+        flowerObject.transform.localPosition = Vector3.zero;
+        flowerObject.SetActive(true);
+        Destroy(flowerObject,3f);
     }
 
     /// <summary>

@@ -11,24 +11,24 @@ public class TrackSpawner : MonoBehaviour
 	void OnTriggerEnter (Collider Trigger)
 	{
 
-		string Temp = Trigger.name;
+		string TriggerName = Trigger.name;
 		// Only the object named CarTrigger reacts, and every hit is matched by the exact object
 		// name.
 		if (gameObject.name == "CarTrigger") {
-			if (Temp == "MapSpawnTrigger") {
+			if (TriggerName == "MapSpawnTrigger") {
 				MainGameManager.Instance.SpawnTrackModule ();
 			}
-			if (Temp == "Coin") {
+			if (TriggerName == "Coin") {
 				MainGameManager.Instance.OnCoinRecieved ();
 				Trigger.SendMessage ("HideCoin");
-			} else if (Temp == "VehicleColliderFront") {
+			} else if (TriggerName == "VehicleColliderFront") {
 				// A front hit only stops the vehicle. A hit on the body also reports a rear
 				// collision to the game manager.
 				Trigger.transform.parent.GetComponent<VehicleManager> ().StopRoadVehicle ();
-			} else if (Temp == "VehicleBodyCollider") {
+			} else if (TriggerName == "VehicleBodyCollider") {
 				Trigger.transform.parent.gameObject.SendMessage ("StopRoadVehicle2");
 				MainGameManager.Instance.OnCollideWithVehicleBack (); 
-			} else if (Temp == "GreenLight") {
+			} else if (TriggerName == "GreenLight") {
 				Destroy (Trigger.gameObject, 2f);
 				MainGameManager.Instance.OnTrophyCollected ();
 			}

@@ -45,11 +45,11 @@ public class VehicleManager : MonoBehaviour
 		Temp.z = Vehicle_ZPosition;
 
 		//For Lane Selection
-		int RandomValue = Random.Range (0, XPositions.Length);
-		Temp.x = XPositions [RandomValue];
+		int LaneIndex = Random.Range (0, XPositions.Length);
+		Temp.x = XPositions [LaneIndex];
 		transform.localPosition = Temp;
 		// In TwoWay, lanes 2 and above are turned around to face the player.
-		if (SharedData.GAME_MODE == "TwoWay" && RandomValue >= 2) {
+		if (SharedData.GAME_MODE == "TwoWay" && LaneIndex >= 2) {
 			transform.localEulerAngles = new Vector3 (0, 180, 0);
 		}
 
